@@ -11,5 +11,6 @@ namespace LiDaSt.Data
         /// </summary>
         CowSense = 0,
         PHS = 1,
+        ExternalSource = 2,
     }
 }

@@ -37,7 +37,7 @@ namespace LiDaSt.Data
       }
 
       public LiDaStContext()
-        : base("name=LiDaStContext")
+        : this(null)
       {
       }
 
