@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace LiDaSt
+{
+    public partial class App : Application
+    {
+    }
+}
