@@ -11,26 +11,17 @@ namespace LiDaSt.Tests
 {
     /// <summary>
     /// The test database of tests/run. DBConnectInfo's handler of LiDaStContext.OnGetDBConfig names
-    /// a WPF window and so cannot run under Mono; this one gives the same answers: the chosen
-    /// connection name, and in login mode the server of that connection with the user's database
-    /// (user + "_db") and credentials.
+    /// a WPF window and so cannot run under Mono; this one gives its answer outside login mode, the
+    /// chosen connection name. (Login mode cannot run here either: MySql.Data refuses the
+    /// IntegratedSecurity setting that LiDaStContext makes, on any system but Windows.)
     /// </summary>
     public static class Db
     {
         public static string ConnectionName = "LiDaStContext";
-        public static string UserName = null, Password = null;
 
         static Db()
         {
-            LiDaStContext.OnGetDBConfig += (sender, e) =>
-            {
-                e.DatabaseName = ConnectionName;
-                e.HasUserLogin = UserName != null;
-                e.UserName = UserName;
-                e.Password = Password;
-                e.ServerAddress = Builder.Server;
-                e.Database = UserName + "_db";
-            };
+            LiDaStContext.OnGetDBConfig += (sender, e) => e.DatabaseName = ConnectionName;
         }
 
         public static MySqlConnectionStringBuilder Builder => new MySqlConnectionStringBuilder(
