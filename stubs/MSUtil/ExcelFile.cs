@@ -26,14 +26,15 @@ namespace MSUtil
                 while (reader.Read())
                 {
                     var values = new object[reader.FieldCount];
-                    reader.GetValues(values);
+                    for (int c = 0; c < values.Length; c++)
+                        values[c] = reader.GetValue(c);
                     rows.Add(values);
                     cols = Math.Max(cols, values.Length);
                 }
                 var data = (object[,])Array.CreateInstance(typeof(object), new[] { rows.Count, cols }, new[] { 1, 1 });
                 for (int r = 0; r < rows.Count; r++)
                     for (int c = 0; c < rows[r].Length; c++)
-                        data[r + 1, c + 1] = rows[r][c] is DBNull ? null : rows[r][c];
+                        data[r + 1, c + 1] = rows[r][c];
                 return data;
             }
         }
