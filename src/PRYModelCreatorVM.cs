@@ -389,7 +389,10 @@ namespace LiDaSt
         int _classWidth = 1;
 
         public double Mean { get; private set; }
-        public int[] Counts { get; } = new int[PRYModelCreatorVM.CLASSES];
+        /// <summary>
+        /// A new array after each count, so that bound lists show it.
+        /// </summary>
+        public int[] Counts { get; private set; } = new int[PRYModelCreatorVM.CLASSES];
 
         public int ClassMean
         {
@@ -431,12 +434,13 @@ namespace LiDaSt
 
         void Count()
         {
-            Array.Clear(Counts, 0, Counts.Length);
+            var counts = new int[PRYModelCreatorVM.CLASSES];
             foreach (double v in _values)
             {
                 int k = (int)Math.Floor((v - ClassMean) / ClassWidth + 0.5);
-                Counts[Math.Min(Math.Max(k, 0), Counts.Length - 1)]++;
+                counts[Math.Min(Math.Max(k, 0), counts.Length - 1)]++;
             }
+            Counts = counts;
             OnPropertyChanged(nameof(Counts));
         }
     }
