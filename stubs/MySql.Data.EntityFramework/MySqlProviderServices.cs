@@ -65,14 +65,6 @@ namespace MySql.Data.EntityFramework
         {
             return new MySqlProviderManifest();
         }
-
-        /// <summary>
-        /// The databases are created from the schema script, never by Entity Framework.
-        /// </summary>
-        protected override bool DbDatabaseExists(DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
-        {
-            return true;
-        }
     }
 
     internal sealed class MySqlProviderManifest : DbXmlEnabledProviderManifest
