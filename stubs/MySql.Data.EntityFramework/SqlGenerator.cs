@@ -30,18 +30,17 @@ namespace MySql.Data.EntityFramework
             public string From;
             public Symbol Row;
             public List<string> Where = new List<string>();
-            public string Columns, GroupBy, OrderBy, Limit;
+            public string Columns, GroupBy, OrderBy;
             public bool Distinct;
 
-            public bool IsPlain => Columns == null && GroupBy == null && OrderBy == null && Limit == null && !Distinct;
+            public bool IsPlain => Columns == null && GroupBy == null && OrderBy == null && !Distinct;
 
             public override string ToString()
             {
                 return "SELECT " + (Distinct ? "DISTINCT " : "") + (Columns ?? "*") + " FROM " + From
                     + (Where.Count > 0 ? " WHERE " + string.Join(" AND ", Where) : "")
                     + (GroupBy != null ? " GROUP BY " + GroupBy : "")
-                    + (OrderBy != null ? " ORDER BY " + OrderBy : "")
-                    + (Limit != null ? " LIMIT " + Limit : "");
+                    + (OrderBy != null ? " ORDER BY " + OrderBy : "");
             }
         }
 
@@ -102,7 +101,7 @@ namespace MySql.Data.EntityFramework
                     {
                         var project = (DbProjectExpression)e;
                         Select s = Relation(project.Input.Expression);
-                        if (s.Columns != null || s.Distinct || s.GroupBy != null || s.Limit != null) s = Wrap(s);
+                        if (s.Columns != null || s.Distinct || s.GroupBy != null) s = Wrap(s);
                         s.Columns = Bind(project.Input.VariableName, s.Row, () => ColumnList(project.Projection));
                         return s;
                     }
@@ -120,17 +119,8 @@ namespace MySql.Data.EntityFramework
                 case DbExpressionKind.Distinct:
                     {
                         Select s = Relation(((DbDistinctExpression)e).Argument);
-                        if (s.Distinct || s.Limit != null || s.GroupBy != null) s = Wrap(s);
+                        if (s.Distinct || s.GroupBy != null) s = Wrap(s);
                         s.Distinct = true;
-                        return s;
-                    }
-
-                case DbExpressionKind.Limit:
-                    {
-                        var limit = (DbLimitExpression)e;
-                        Select s = Relation(limit.Argument);
-                        if (s.Limit != null) s = Wrap(s);
-                        s.Limit = Scalar(limit.Limit);
                         return s;
                     }
 
@@ -150,17 +140,6 @@ namespace MySql.Data.EntityFramework
                         {
                             From = left.From + kind + rightFrom + " ON " + condition,
                             Row = new Symbol { Members = new Dictionary<string, Symbol> { { join.Left.VariableName, left.Row }, { join.Right.VariableName, right.Row } } }
-                        };
-                    }
-
-                case DbExpressionKind.CrossJoin:
-                    {
-                        var join = (DbCrossJoinExpression)e;
-                        var inputs = join.Inputs.Select(b => new { b.VariableName, Select = JoinInput(b.Expression) }).ToList();
-                        return new Select
-                        {
-                            From = string.Join(" CROSS JOIN ", inputs.Select(i => i.Select.Row.Members != null ? "(" + i.Select.From + ")" : i.Select.From)),
-                            Row = new Symbol { Members = inputs.ToDictionary(i => i.VariableName, i => i.Select.Row) }
                         };
                     }
 
@@ -203,9 +182,6 @@ namespace MySql.Data.EntityFramework
             {
                 case "Count": case "BigCount": name = "COUNT"; break;
                 case "Max": name = "MAX"; break;
-                case "Min": name = "MIN"; break;
-                case "Sum": name = "SUM"; break;
-                case "Avg": name = "AVG"; break;
                 default: throw new NotSupportedException("Aggregate " + function.Function.Name);
             }
             return name + "(" + (function.Distinct ? "DISTINCT " : "") + Scalar(function.Arguments[0]) + ")";
@@ -264,23 +240,10 @@ namespace MySql.Data.EntityFramework
                 case DbExpressionKind.GreaterThanOrEquals: return Binary(e, " >= ");
                 case DbExpressionKind.And: return Binary(e, " AND ");
                 case DbExpressionKind.Or: return Binary(e, " OR ");
-                case DbExpressionKind.Plus: return Binary(e, " + ");
-                case DbExpressionKind.Minus: return Binary(e, " - ");
-                case DbExpressionKind.Multiply: return Binary(e, " * ");
-                case DbExpressionKind.Divide: return Binary(e, " / ");
-                case DbExpressionKind.Modulo: return Binary(e, " % ");
-                case DbExpressionKind.UnaryMinus:
-                    return "(-" + Scalar(((DbArithmeticExpression)e).Arguments[0]) + ")";
                 case DbExpressionKind.Not:
                     return "(NOT " + Scalar(((DbNotExpression)e).Argument) + ")";
                 case DbExpressionKind.IsNull:
                     return "(" + Scalar(((DbIsNullExpression)e).Argument) + " IS NULL)";
-                case DbExpressionKind.Like:
-                    {
-                        var like = (DbLikeExpression)e;
-                        return "(" + Scalar(like.Argument) + " LIKE " + Scalar(like.Pattern)
-                            + (like.Escape.ExpressionKind == DbExpressionKind.Null ? "" : " ESCAPE " + Scalar(like.Escape)) + ")";
-                    }
                 case DbExpressionKind.In:
                     {
                         var inList = (DbInExpression)e;
@@ -303,11 +266,8 @@ namespace MySql.Data.EntityFramework
 
         private string Binary(DbExpression e, string op)
         {
-            var b = e as DbBinaryExpression;
-            if (b != null)
-                return "(" + Scalar(b.Left) + op + Scalar(b.Right) + ")";
-            var args = ((DbArithmeticExpression)e).Arguments;
-            return "(" + Scalar(args[0]) + op + Scalar(args[1]) + ")";
+            var b = (DbBinaryExpression)e;
+            return "(" + Scalar(b.Left) + op + Scalar(b.Right) + ")";
         }
 
         private string Cast(DbCastExpression cast)
@@ -341,9 +301,6 @@ namespace MySql.Data.EntityFramework
             switch (f.Function.Name)
             {
                 case "IndexOf": return "LOCATE(" + args[0] + ", " + args[1] + ")";
-                case "StartsWith": return "(LOCATE(" + args[1] + ", " + args[0] + ") = 1)";
-                case "Length": return "CHAR_LENGTH(" + args[0] + ")";
-                case "Left": return "LEFT(" + args[0] + ", " + args[1] + ")";
                 case "Concat": return "CONCAT(" + args[0] + ", " + args[1] + ")";
                 default: throw new NotSupportedException("Function " + f.Function.FullName);
             }

@@ -164,7 +164,7 @@ namespace LiDaSt.Tests
 
             using (var ctx = new LiDaStContext())
             {
-                var pry = ctx.PRY.Single(p => p.ModelName == name);
+                var pry = ctx.PRY.Where(p => p.ModelName == name).ToList().Single();
                 Assert.Equal(("Tester", "Cattle", "kg", "Year", 12), (pry.Author, pry.Species, pry.WeightUnit, pry.TimeUnit, pry.LifeSpan.Value));
                 Assert.NotNull(pry.CreateTime);
                 Assert.Equal((790 + 731) / 2.0 / Year.Days, (double)pry.FirstPartAge.Value, 3);
