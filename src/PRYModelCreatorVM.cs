@@ -51,6 +51,9 @@ namespace LiDaSt
             foreach (var table in new[] { LowerYear, UpperYear, PopulationCount, Deaths })
                 for (int t = 0; t < table.Length; t++) table[t] = new int[CLASSES];
             for (int t = 0; t < Mortality.Length; t++) Mortality[t] = new double[CLASSES];
+
+            // Loads the herd list while constructing, so Context must already be usable here.
+            LoadData(false);
         }
 
         public DataSource DataSource => _dataSource;
