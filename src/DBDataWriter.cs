@@ -74,6 +74,21 @@ namespace LiDaSt
         public override bool AddValue(string value) => Add(value);
         public override void AddValueNull() => Add(DBNull.Value);
 
+        /// <summary>
+        /// Commits or rolls back the open transaction, if any.
+        /// </summary>
+        private bool EndTransaction(bool commit)
+        {
+            if (_transaction != null)
+            {
+                if (commit) _transaction.Commit();
+                else _transaction.Rollback();
+                _transaction.Dispose();
+                _transaction = null;
+            }
+            return true;
+        }
+
         private bool Add(object value)
         {
             _values.Add(value);
@@ -102,36 +117,13 @@ namespace LiDaSt
             }
         }
 
-        public override bool Commit()
-        {
-            if (_transaction != null)
-            {
-                _transaction.Commit();
-                _transaction.Dispose();
-                _transaction = null;
-            }
-            return true;
-        }
+        public override bool Commit() => EndTransaction(true);
 
-        public override bool FinalCommit(bool ok)
-        {
-            if (ok) return Commit();
-            if (_transaction != null)
-            {
-                _transaction.Rollback();
-                _transaction.Dispose();
-                _transaction = null;
-            }
-            return true;
-        }
+        public override bool FinalCommit(bool ok) => EndTransaction(ok);
 
         public override void Close()
         {
-            if (_transaction != null)
-            {
-                _transaction.Dispose();
-                _transaction = null;
-            }
+            EndTransaction(false);
             _connection.Close();
         }
     }
