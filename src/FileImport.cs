@@ -266,6 +266,8 @@ namespace LiDaSt
                                 }
                                 else if (Params.AutoCreateColumns)
                                 {
+                                    if (!ValidateColumnName(values[nCol].ToString()))
+                                        throw new ArgumentException("Illegal column name", values[nCol].ToString());
                                     Params.Columns.Add(
                                         new ColumnInfo()
                                         {
@@ -356,12 +358,16 @@ namespace LiDaSt
                                 if (Params.CommitAfterRows != 0 &&
                                     linesToCommit >= Params.CommitAfterRows)
                                 {
-                                    // A failed commit is logged and reading goes on; the counter
-                                    // is reset anyway, so those rows are not committed again.
+                                    // A failed commit is logged, fails the import and reading
+                                    // goes on; the counter is reset anyway, so those rows are not
+                                    // committed again.
                                     try
                                     {
                                         if (!DBDataWriter.Commit())
+                                        {
                                             Error(String.Format("committing line {0}", lines));
+                                            ok = false;
+                                        }
                                     }
                                     catch (System.Exception exc)
                                     {
@@ -385,12 +391,18 @@ namespace LiDaSt
                 {
                     if (linesToCommit > 0)
                         if (!DBDataWriter.Commit())
+                        {
                             Error("Commit.");
+                            ok = false;
+                        }
                 }
 
 
                 if (!DBDataWriter.FinalCommit(ok))
+                {
                     Error("Final Commit.");
+                    ok = false;
+                }
                 // Stays false if anything above threw.
                 ok0 = ok;
 

@@ -16,14 +16,16 @@ namespace LiDaSt.Tests
         /// Imports <paramref name="fileName"/> with the shipped parameter file as ImportCowSenseVM does.
         /// </summary>
         static FileImport Import(string paramsFile, string fileName, out bool ok, ImportConsistencyChecker checker = null,
-                                 int? commitAfterRows = null)
+                                 int? commitAfterRows = null, Func<LiDaStContext, DBDataWriter> writer = null,
+                                 bool autoCreateColumns = false)
         {
             var fi = new FileImport(checker) { IsTesting = true };
             Assert.True(fi.ReadParamsFromXML(Path.Combine(Bin, "Resources", paramsFile)));
             if (commitAfterRows.HasValue) fi.Params.CommitAfterRows = commitAfterRows.Value;
+            fi.Params.AutoCreateColumns = autoCreateColumns;
             using (var ctx = new LiDaStContext())
             {
-                fi.DBDataWriter = new MySQLDataWriter(ctx);
+                fi.DBDataWriter = writer?.Invoke(ctx) ?? new MySQLDataWriter(ctx);
                 fi.Params.FileName = fileName;
                 ok = fi.Import();
                 fi.Close();
@@ -140,6 +142,43 @@ namespace LiDaSt.Tests
                     Assert.Equal(commitAfterRows == 1 ? new[] { "C1" } : new string[0], cows);
                 }
             }
+        }
+
+        /// <summary>
+        /// A writer whose commits fail and leave the rows in the open transaction.
+        /// </summary>
+        class FailingCommitWriter : MySQLDataWriter
+        {
+            public FailingCommitWriter(LiDaStContext context) : base(context) { }
+            public override bool Commit() => false;
+        }
+
+        [Fact]
+        public void FailedCommit_FailsTheImportAndKeepsNoRows()
+        {
+            // After every row, and once for the rows still pending at the end.
+            foreach (int commitAfterRows in new[] { 1, 0 })
+            {
+                string herd = Db.NewHerd();
+                bool ok;
+                var fi = Import("CowImportParams.xml", TextFile("Herd ID|Cow ID", $"{herd}|C1", $"{herd}|C2"), out ok,
+                                commitAfterRows: commitAfterRows, writer: ctx => new FailingCommitWriter(ctx));
+                Assert.False(ok);
+                Assert.Contains(fi.Messages, m => m.Severity == Logger.Severity.ERROR);
+                using (var ctx = new LiDaStContext())
+                    Assert.Empty(ctx.CS_Cow.Where(c => c.Herd_ID == herd).ToList());
+            }
+        }
+
+        [Fact]
+        public void AutoCreatedColumn_NeedsAnSQLName()
+        {
+            string herd = Db.NewHerd();
+            bool ok;
+            var exc = Assert.ThrowsAny<Exception>(() => Import("CowImportParams.xml",
+                TextFile("Herd ID|Cow ID|Calving Ease", $"{herd}|C1|2"), out ok, autoCreateColumns: true));
+            Assert.StartsWith("Illegal column name", Assert.IsType<ArgumentException>(exc).Message);
+            Assert.Equal("Calving Ease", ((ArgumentException)exc).ParamName);
         }
 
         [Fact]
