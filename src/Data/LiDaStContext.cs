@@ -638,7 +638,8 @@ namespace LiDaSt.Data
         }
 
         // Each cow gets a fresh CowSelectInfo that holds only the computed statistics. Dams with
-        // no births still appear, with a LifetimeProduction of 0.
+        // no births still appear, with a LifetimeProduction of 0; a dam without a birth date of
+        // her own gets her count but no figures.
         foreach (var cow in mothers)
         {
           CowSelectInfo sci = new CowSelectInfo();
@@ -648,7 +649,7 @@ namespace LiDaSt.Data
           // Parturitions is queried again by Count and by each enumeration below, so every call
           // goes back to the source.
           sci.LifetimeProduction = cow.Parturitions.Count();
-          if (sci.LifetimeProduction != 0)
+          if (sci.LifetimeProduction != 0 && cow.BirthDate != null)
           {
             // All entries get the same CowID, so ConvertParturitionInfo treats them as one dam and
             // yields exactly one first parturition, which the assertions below depend on.

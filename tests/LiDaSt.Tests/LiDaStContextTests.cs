@@ -139,11 +139,14 @@ namespace LiDaSt.Tests
         public void GetCowSelectInfo_FiguresPerDam()
         {
             var (herd, a, c) = SeedParturitions();
+            // A dam whose own birth date is missing.
+            int n = Db.Cow(herd, "N", null);
+            Db.Calf(herd, n, "N1", "B", new DateTime(2014, 5, 1));
             using (var ctx = new LiDaStContext())
             {
                 var infos = ctx.GetCowSelectInfo(DataSource.CowSense, new AnimalGroupFilter { HerdID = herd }, Year)
                                .ToDictionary(i => i.UniqueID);
-                Assert.Equal(3, infos.Count);
+                Assert.Equal(4, infos.Count);
                 var damA = infos[a.ToString()];
                 Assert.Equal("A", damA.AnimalName);
                 Assert.Equal(4, damA.LifetimeProduction);
@@ -154,6 +157,7 @@ namespace LiDaSt.Tests
                 var damC = infos[c.ToString()];
                 Assert.Equal(0, damC.LifetimeProduction);
                 Assert.Null(damC.ParturitionIntervalAvg);
+                Assert.Equal(1, infos[n.ToString()].LifetimeProduction);
             }
         }
 
