@@ -209,15 +209,16 @@ namespace LiDaSt
                     ++totalCount;
                 }
             }
-            else maleCount += animals.Count();
+            else foreach (var animal in animals) { pendingAnimals.Add(animal.CharID); ++maleCount; }
 
             animals = Context.GetAnimals(DataSource, AnimalClass.Mother, filter)
                              .DisposalDateFilter(DayOfSimulation);
             if (writeFile)
             {
-                // Latest birth date per mother, keyed by Mother_CharID. ToDictionary throws if two
-                // groups share the same key.
+                // Latest birth date up to the day of simulation per mother, keyed by Mother_CharID.
+                // ToDictionary throws if two groups share the same key.
                 var parturitions = Context.GetAnimals(DataSource, AnimalClass.Parturition, filter)
+                                          .Where(a => a.BirthDate <= DayOfSimulation)
                                           .GroupBy(a => a.Mother_CharID)
                                           .Select(a => new LastParturitionInfo()
                                           {
@@ -239,12 +240,11 @@ namespace LiDaSt
                     ++totalCount;
                 }
             }
-            else femaleCount += animals.Count();
+            else foreach (var animal in animals) { pendingAnimals.Add(animal.CharID); ++femaleCount; }
 
             animals = Context.GetAnimals(DataSource, AnimalClass.Child, filter)
                              .DisposalDateFilter(DayOfSimulation);
             // Children already listed as fathers or mothers are skipped, so nobody appears twice.
-            // Unlike those two lists, this one is walked even when only counting.
             foreach (var animal in animals)
             {
                 if (!pendingAnimals.Contains(animal.CharID))
@@ -284,11 +284,11 @@ namespace LiDaSt
             }
             try
             {
-                // The file is opened (and truncated) before the model is built, so a failure in
-                // CalcModel leaves an empty or partial file.
+                // The model is built before the file is opened (and truncated), so a failure in
+                // CalcModel leaves an existing file as it was.
+                string rst = GetModelAsString();
                 using (StreamWriter sw = new StreamWriter(filename))
                 {
-                    string rst = GetModelAsString();
                     sw.WriteLine(rst);
                 }
                 bRet = true;
