@@ -45,8 +45,9 @@ namespace LiDaSt
                 e.HasUserLogin = HasUserLogin;
 
                 // GetDatabaseName may open the selection dialog; if it returns "", this lookup
-                // finds no entry and the next line throws.
+                // finds no entry and the context is left to report the missing connection.
                 var cfg = ConfigurationManager.ConnectionStrings[e.DatabaseName];
+                if (cfg == null) return;
                 var cs = cfg.ConnectionString;
                 // The Database value from the connection string is replaced by the one
                 // WinUserLogin.GetDBName returns for the current user.
