@@ -219,12 +219,13 @@ namespace LiDaSt
         /// </summary>
         void InitHelpTexts(string windowName=null)
         {
+            LiDaStContext ctx = null;
             try
             {
                 if(string.IsNullOrEmpty(windowName)) windowName = this.Name;
                 if(string.IsNullOrEmpty(windowName)) windowName = this.GetType().Name;
 
-                LiDaStContext ctx = new LiDaStContext();
+                ctx = new LiDaStContext();
 
                 var ht_query = from h in ctx.HelpText
                                where h.Anchor.StartsWith(windowName + ".")
@@ -283,6 +284,10 @@ namespace LiDaSt
             catch(Exception ex)
             {
                 Utility.HandleException(ex, $"Error reading help texts.");
+            }
+            finally
+            {
+                ctx?.Dispose();
             }
         }
         #endregion

@@ -41,11 +41,10 @@ namespace LiDaSt
                 // Moving focus off the name TextBox pushes its binding (updated on LostFocus by
                 // default) into UserName before it is read.
                 if (ok_button != null) ok_button.Focus();
-                LiDaStContext ctx = new LiDaStContext(null, UserName, this.PasswordBox.Password, GetDBName(UserName));
                 // Opening the connection checks the credentials. A failure throws, so the login is
-                // neither saved nor accepted.
-                ctx.Database.Connection.Open();
-                ctx.Dispose();
+                // neither saved nor accepted; the context is disposed either way.
+                using (LiDaStContext ctx = new LiDaStContext(null, UserName, this.PasswordBox.Password, GetDBName(UserName)))
+                    ctx.Database.Connection.Open();
 
                 // if  we reach this point
                 DBConnectInfo.SaveUserLogin(UserName, PasswordBox.Password, IsStayLoggedIn);
