@@ -169,7 +169,7 @@ namespace LiDaSt
             // Requires Params and DBDataWriter. Returns true only when no checker error,
             // conversion error, commit failure or exception occurred; bad rows are skipped and the
             // others still written.
-            bool ok0;
+            bool result;
             bool ok;
             int lines;
             int linesToCommit;
@@ -182,7 +182,7 @@ namespace LiDaSt
                 Utility.ShowError(String.Format("File not found: {0}", Params.FileName));
                 return false;
             }
-            ok0 = false;
+            result = false;
             ok = true;
             // lines is the 1-based row number in the file, raised before each read, so blank rows
             // count too and TitleRow, DataStartRow and DataEndRow refer to rows as they appear in
@@ -314,7 +314,7 @@ namespace LiDaSt
 
                             // Set to true when any value in the row fails to convert; the row is
                             // then passed to EndRow as failed and not counted.
-                            bool ok1 = false;
+                            bool rowFailed = false;
                             DBDataWriter.StartRow();
                             foreach (ColumnInfo ci in Params.Columns)
                             {
@@ -337,7 +337,7 @@ namespace LiDaSt
                                             {
                                                 Error(String.Format("line {0}, column {1}: Value '{2}' could not be converted. column: '{3}'; expected type: '{4}'",
                                                         lines, ci.ColumnNo, values[ci.ColumnNo - 1], ci.ColumnName, ci.ColumnType));
-                                                ok1 = true;
+                                                rowFailed = true;
                                             }
                                         }
                                     }
@@ -347,8 +347,8 @@ namespace LiDaSt
                                         DBDataWriter.AddValueNull();
                                 }
                             }
-                            DBDataWriter.EndRow(ok1);
-                            if (!ok1)
+                            DBDataWriter.EndRow(rowFailed);
+                            if (!rowFailed)
                             {
                                 ++DataRows;
 
@@ -404,7 +404,7 @@ namespace LiDaSt
                     ok = false;
                 }
                 // Stays false if anything above threw.
-                ok0 = ok;
+                result = ok;
 
             }
             catch (Exception exc)
@@ -418,7 +418,7 @@ namespace LiDaSt
             }
 
 
-            return ok0;
+            return result;
         }
 
 
