@@ -23,7 +23,7 @@ namespace LiDaSt
 
 			for (int i = 0; i < 3; i++) // male mortality, female mortality, culling
 			{
-				for (int j = 0; j < 12; j++) // 1 column for the row captions and 11 for the values
+				for (int j = 0; j < PRYModelCreatorVM.CLASSES + 1; j++) // 1 column for the row captions and 11 for the values
 				{
 					grids[i].ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1.0, GridUnitType.Auto) });
 				}
@@ -46,12 +46,12 @@ namespace LiDaSt
                 AddLabel(grids[i], 3, 0, "@Population:");
                 AddLabel(grids[i], 4, 0, "@Deaths:");
 
-                for (int k = 0; k < 11; k++)
+                for (int k = 0; k < PRYModelCreatorVM.CLASSES; k++)
                 {
                     AddLabel(grids[i], 0, k + 1, $"LowerYear[{i}][{k}]");
                     // The last class's upper bound is never editable, and neither is the first
                     // culling class's; every other upper bound is an editable text box.
-                    AddTextBox(grids[i], 1, k + 1, $"UpperYear[{i}][{k}]", k == 10 || (i==2 && k==0));
+                    AddTextBox(grids[i], 1, k + 1, $"UpperYear[{i}][{k}]", k == PRYModelCreatorVM.CLASSES - 1 || (i==2 && k==0));
                     AddLabel(grids[i], 2, k + 1, $"Mortality[{i}][{k}]");
                     AddLabel(grids[i], 3, k + 1, $"PopulationCount[{i}][{k}]");
                     AddLabel(grids[i], 4, k + 1, $"Deaths[{i}][{k}]");
@@ -127,8 +127,8 @@ namespace LiDaSt
 
         public bool CanMoveNext
         {
-            // Index 4 is the Save page, the last of the five tabs.
-            get { return tab.SelectedIndex < 4; }
+            // The Save page is the last of the five tabs.
+            get { return tab.SelectedIndex < (int)PRYModelCreatorVM.Page.Save; }
         }
 
         private void Previous_Click(object sender, RoutedEventArgs e)
