@@ -73,7 +73,7 @@ namespace LiDaSt
             {
                 try
                 {
-                    int c = _context.SaveChanges();
+                    _context.SaveChanges();
                     success = true;
                 }
                 catch (Exception ex)

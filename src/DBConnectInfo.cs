@@ -125,12 +125,9 @@ namespace LiDaSt
         #region Methods.
         public static bool UserLogin()
         {
-            bool bRet = false;
             var dlg = new WinUserLogin();
-            bool? r1 = dlg.ShowDialog();
             // ShowDialog returns null or false when the dialog is closed without confirming.
-            bRet = (r1 == true);
-            return bRet;
+            return dlg.ShowDialog() == true;
         }
 
         /// <summary>

@@ -15,8 +15,8 @@ namespace LiDaSt
         {
             OK = 0,
             Warning,
-            Error
-            , FatalError
+            Error,
+            FatalError
         }
 
         public virtual void Reset()

@@ -133,7 +133,7 @@ namespace LiDaSt
 
             // Upgrade copies the user settings of the previous version; storing the new version
             // makes this run once per version.
-            if (Properties.Settings.Default.ApplicationVersion != ver.ToString()) {
+            if (Properties.Settings.Default.ApplicationVersion != s) {
                 Properties.Settings.Default.Upgrade();
                 Properties.Settings.Default.ApplicationVersion = s;
                 Properties.Settings.Default.Save();

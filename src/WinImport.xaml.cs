@@ -113,7 +113,7 @@ namespace LiDaSt
 
         public override string FileName
         {
-            get { return Properties.Settings.Default.ImportPHS_FileName; ; }
+            get { return Properties.Settings.Default.ImportPHS_FileName; }
             set { Properties.Settings.Default.ImportPHS_FileName = value; Properties.Settings.Default.Save(); OnPropertyChanged("FileName"); }
         }
     }
