@@ -229,12 +229,9 @@ namespace LiDaSt
                 foreach (var animal in animals)
                 {
                     pendingAnimals.Add(animal.CharID);
-                    if (writeFile)
-                    {
-                        LastParturitionInfo lp = null;
-                        parturitions.TryGetValue(animal.CharID, out lp);
-                        AppendLine(sb, false, animal.BirthDate, earTagCounter, lp?.LastParturition);
-                    }
+                    LastParturitionInfo lp = null;
+                    parturitions.TryGetValue(animal.CharID, out lp);
+                    AppendLine(sb, false, animal.BirthDate, earTagCounter, lp?.LastParturition);
                     ++femaleCount;
                     ++earTagCounter;
                     ++totalCount;
